@@ -5,11 +5,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using NorleZo.Presentation;
-using NorleZo.Presentation.Contents;
 using NorleZo.Presentation.Contents.Utilities;
 using NorleZo.Presentation.UI;
 using NorleZo.UI.Framework.Infrastructure;
-using NorleZo.UI.Framework.Wpf.Attributes;
 
 namespace NorleZo.ArtemiSuite.ModalAnalysis
 {

@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using NorleZo.ApplicationEnvironment;
 using NorleZo.ApplicationFramework;
 using NorleZo.ApplicationFramework.Commands;
 using NorleZo.ApplicationFramework.UI;
@@ -20,7 +19,6 @@ using NorleZo.DataBinding;
 using NorleZo.Fundamentals.Attributes;
 using NorleZo.Fundamentals.CoordinateSystem;
 using NorleZo.Fundamentals.Data;
-using NorleZo.Fundamentals.Graphics;
 using NorleZo.Fundamentals.Representation;
 using NorleZo.Fundamentals.Strings;
 using NorleZo.Globalization;
@@ -29,7 +27,6 @@ using NorleZo.ModalAnalysis;
 using NorleZo.ModalAnalysis.Properties;
 using NorleZo.Presentation;
 using NorleZo.Presentation.Contents;
-using NorleZo.Presentation.Contents.BitmapContent;
 using NorleZo.Presentation.Contents.ChartContent;
 using NorleZo.Presentation.Contents.ColorBandDiagramContent;
 using NorleZo.Presentation.DataBinding;
@@ -41,8 +38,6 @@ using NorleZo.StaticResources.UI;
 using NorleZo.StructuralAnalysis.Common;
 using NorleZo.UGS;
 using NorleZo.UGS.Datasources;
-using NorleZo.UGS.Service;
-using NorleZo.UI.Framework.Dialog;
 using NorleZo.Xml;
 using Application = System.Windows.Application;
 using Colors = NorleZo.StaticResources.UI.Colors;
@@ -472,6 +467,20 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
         #endregion
 
         #region Presentation
+
+        /// <summary>
+        /// Clones the presentation of the contents for print and export, fills the cloned charts
+        /// and applies the given page format, or the document's own when none is given.
+        /// </summary>
+        private ExportData clonePresentationForExport(PageFormat pageFormat = null)
+        {
+            var clonedPresentation = this.modalAnalysisManagerViewModel.ContentsManagerViewModel.Presentation.Clone();
+
+            this.cloneChartContents(clonedPresentation);
+            applyPageFormatToPresentation(clonedPresentation, pageFormat ?? this.modalAnalysisManagerViewModel.PageFormat);
+
+            return new ExportData(clonedPresentation, this.bindingManager.Bindings);
+        }
 
         /// <summary>
         /// Cloned contents are matched to originals by position on the first page. This assumes the

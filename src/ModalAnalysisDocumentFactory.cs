@@ -1,5 +1,4 @@
 using NorleZo.ApplicationFramework.Shared;
-using NorleZo.ArtemiSuite.Commands;
 using NorleZo.ArtemiSuite.ModalAnalysis.Properties;
 using NorleZo.ArtemiSuite.Shared.Module;
 using NorleZo.Globalization;

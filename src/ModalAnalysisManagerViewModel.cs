@@ -16,7 +16,6 @@ using NorleZo.ModalAnalysis;
 using NorleZo.Presentation;
 using NorleZo.StructuralAnalysis.Common;
 using NorleZo.ThreeDModel;
-using NorleZo.UI;
 using NorleZo.UI.Framework.Dialog;
 using NorleZo.UI.Framework.Infrastructure;
 using log4net;
