@@ -33,7 +33,8 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis.Tests
         [Fact]
         public void ChoosingASourceChannelUndoesAsOneNamedStep()
         {
-            Assert.Null(this.undoService.UndoName);
+            // The first channel notification, on subscribing, records nothing.
+            Assert.False(this.undoService.IsDirty);
 
             this.viewModel.SelectedChannel = this.second;
 
@@ -41,7 +42,7 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis.Tests
             Assert.Equal("Value of Source Channel changed", this.undoService.UndoName);
             Assert.True(this.undoService.Undo());
             Assert.Same(this.first, this.viewModel.SelectedChannel);
-            Assert.Null(this.undoService.UndoName);
+            Assert.False(this.undoService.Undo());
             Assert.True(this.undoService.Redo());
             Assert.Same(this.second, this.viewModel.SelectedChannel);
         }
