@@ -120,20 +120,16 @@ namespace NorleZo.ApplicationFramework.Commands
     /// </summary>
     public class EditCommandAcceptorControl : IEditCommandAcceptor, IDisposable
     {
+        private IEditCommandAcceptor acceptor;
+
         public EditCommandAcceptorControl(IEditCommandAcceptor acceptor, FrameworkElement view)
         {
-            this.Acceptor = acceptor;
-            this.View = view;
+            this.acceptor = acceptor;
         }
-
-        public IEditCommandAcceptor Acceptor { get; private set; }
-
-        public FrameworkElement View { get; private set; }
 
         public void Dispose()
         {
-            this.Acceptor = null;
-            this.View = null;
+            this.acceptor = null;
         }
     }
 

@@ -125,11 +125,14 @@ namespace NorleZo.Presentation
 
         public PageFormat PageFormat { get; set; }
 
-        public bool IsLayoutRealized { get; private set; }
-
         public void RemoveContent(Content content) => this.contents.Remove(content);
 
-        public void RealizeLayout(WpfLayouter layouter) => this.IsLayoutRealized = true;
+        /// <summary>
+        /// Places the contents for output; the stand-in layouter places nothing.
+        /// </summary>
+        public void RealizeLayout(WpfLayouter layouter)
+        {
+        }
 
         public PresentationPage Clone() => new PresentationPage(this.contents.Select(c => c.Clone()), this.PageFormat);
     }

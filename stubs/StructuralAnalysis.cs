@@ -289,12 +289,6 @@ namespace NorleZo.StructuralAnalysis.Common
 
         public IObservable<string> SelectedFileObservable => this.selectedFile;
 
-        public string SelectedFile
-        {
-            get => this.selectedFile.Value;
-            set => this.selectedFile.OnNext(value);
-        }
-
         public CombinedChannel2D[] GetAllActiveChannels() => this.config.ActiveChannels;
 
         public void Dispose() => this.selectedFile.OnCompleted();
