@@ -23,8 +23,8 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
 
         public ModalAnalysisControl()
         {
-            InitializeComponent();
             FocusSearchTextBox = new RelayCommand(() => ChannelsSelectionControl.FocusSearchTextBox.Execute());
+            InitializeComponent();
             // Enables IsOperationDeflectionShapeHackEnabled on the presenter's selection grabber
             // for this view. The flag is set once, right after the XAML has created Presenter.
             Presenter.SelectionGrabber.IsOperationDeflectionShapeHackEnabled = true;

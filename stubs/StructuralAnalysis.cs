@@ -4,7 +4,6 @@
 // settings. Channel selection and undo work for real; 3D views and video export are plain.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Windows.Controls;
@@ -224,7 +223,7 @@ namespace NorleZo.StructuralAnalysis.Common
 
         public string Identifier { get; }
 
-        public MeasPathSpec MeasPathSpec { get; }
+        public MeasPathSpec MeasPathSpec { get; internal set; }
     }
 
     /// <summary>
@@ -260,17 +259,14 @@ namespace NorleZo.StructuralAnalysis.Common
         public IObservable<CombinedChannel2D> SelectedChannelObservable => this.selectedChannel;
 
         /// <summary>
-        /// Swaps response and reference of every active channel; the selection follows its channel.
+        /// Swaps response and reference of every active channel in place, then notifies the same
+        /// channels again.
         /// </summary>
         public void SwapMeasPathSpecMembers()
         {
-            var swapped = this.ActiveChannels.Select(c => new CombinedChannel2D(c.Identifier, c.MeasPathSpec.Swapped())).ToArray();
-            var selectedIndex = Array.IndexOf(this.ActiveChannels, this.SelectedChannel);
-            this.ActiveChannels = swapped;
-            if (selectedIndex >= 0)
-            {
-                this.SelectedChannel = swapped[selectedIndex];
-            }
+            this.ActiveChannels.ForEach(c => c.MeasPathSpec = c.MeasPathSpec.Swapped());
+            this.activeChannels.OnNext(this.ActiveChannels);
+            this.selectedChannel.OnNext(this.SelectedChannel);
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reactive.Subjects;
 using NorleZo.ApplicationFramework.Undo;
 using NorleZo.ModalAnalysis;
@@ -69,6 +70,21 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis.Tests
             Assert.True(this.undoService.Undo());
             Assert.Equal(1, contents.HorizontalCount);
             Assert.False(this.undoService.Undo());
+        }
+
+        [Fact]
+        public void SwappingTheDegreesOfFreedomKeepsTheChannelsAndTheUndoHistory()
+        {
+            this.viewModel.ContentsVerticalCount = 2;
+            this.undoService.Reset();
+
+            this.viewModel.SwapMeasPathSpecMembers.Execute();
+
+            Assert.Equal(new[] { "2+Z/1+X", "2+Z/3+Y" }, this.viewModel.ActiveChannels.Select(c => c.MeasPathSpec.ToString()));
+            Assert.Same(this.first, this.viewModel.SelectedChannel);
+            Assert.Equal("2+Z/1+X", this.viewModel.SelectedChannel.MeasPathSpec.ToString());
+            Assert.Equal("Value of Number of Columns changed", this.undoService.UndoName);
+            Assert.False(this.undoService.IsDirty);
         }
 
         [Fact]
