@@ -1,8 +1,9 @@
 // Stand-in for the host suite's module API (NorleZo.ArtemiSuite.*): documents, modules, licences,
 // commands, file loading and workbooks. The services that a module imports are exported here so
 // that MEF composes a module; each keeps what is registered with it, and the document manager does
-// for a document what the host does (imports, Initialize, View, life cycle) and no more. The licence
-// service is a licence server's stand-in: it refuses every product.
+// for a document what the host does (imports, Initialize, View, life cycle) and no more. The progress
+// creator does in text what the host's progress bar does: it logs each entry through log4net. The
+// licence service is a licence server's stand-in: it refuses every product.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
@@ -17,6 +18,7 @@ using NorleZo.ApplicationFramework;
 using NorleZo.ApplicationFramework.Commands;
 using NorleZo.ApplicationFramework.Documents;
 using NorleZo.ApplicationFramework.Shared;
+using NorleZo.ApplicationFramework.UI;
 
 namespace NorleZo.ArtemiSuite
 {
@@ -184,6 +186,38 @@ namespace NorleZo.ArtemiSuite
         public List<IWorkbookDocumentPersister> Persisters { get; } = new List<IWorkbookDocumentPersister>();
 
         public void RegisterDocumentPersister(IWorkbookDocumentPersister persister) => this.Persisters.Add(persister);
+    }
+
+    /// <summary>
+    /// The host's progress bar in text: each entry logs its title and shell area, its mode, each
+    /// reported percent and its end.
+    /// </summary>
+    [Export(typeof(IProgressCreator))]
+    public class ProgressCreator : IProgressCreator
+    {
+        private static readonly ILog Log = LogManager.GetLogger(typeof(ProgressCreator));
+
+        public IProgressReporting Create(string shellAreaId, string title)
+        {
+            Log.Info($"Progress '{title}' started in shell area {shellAreaId}.");
+            return new ProgressReporting(title);
+        }
+
+        private sealed class ProgressReporting : IProgressReporting
+        {
+            private readonly string title;
+
+            public ProgressReporting(string title)
+            {
+                this.title = title;
+            }
+
+            public void SetProgressMode(ProgressMode progressMode) => Log.Info($"Progress '{this.title}': mode {progressMode}.");
+
+            public void ReportProgress(int percent) => Log.Info($"Progress '{this.title}': {percent} %.");
+
+            public void Dispose() => Log.Info($"Progress '{this.title}' ended.");
+        }
     }
 }
 
