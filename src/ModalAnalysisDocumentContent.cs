@@ -131,9 +131,12 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
                 // A caller-supplied storage context takes priority. Otherwise the document file
                 // itself is the store.
                 var context_ = this.context ?? new FileStorageContext(this.documentFilePath);
-                // The result of TryLoad is not checked. If the load fails and leaves the manager
-                // null, the next steps that use the manager will throw.
-                ModalAnalysisSerializer.TryLoad(context_, this.documentFilePath, out this.modalAnalysisManager);
+                // A file that cannot be read or is damaged leaves no manager, so the document
+                // cannot be built and the load is reported as failed.
+                if (!ModalAnalysisSerializer.TryLoad(context_, this.documentFilePath, out this.modalAnalysisManager))
+                {
+                    throw new InvalidDataException("Loading Modal Analysis Project '" + this.documentFilePath + "' failed");
+                }
             }
 
             this.resources.Add(this.modalAnalysisManager);
@@ -160,11 +163,11 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
 
             this.View.DataContext = this.modalAnalysisManagerViewModel;
             this.initialSelectionViewModel = this.modalAnalysisManagerViewModel.InitialSelectionViewModel;
-            // fileLoadManager is an optional import. If it is absent, this handler throws as soon
-            // as the view model asks to open a file.
+            // fileLoadManager is an optional import. If it is absent, a request to open a file is
+            // ignored.
             this.disposables.Add(this.modalAnalysisManagerViewModel.OpenFileForEditingObservable.Subscribe(path =>
                                                                                                       this.fileLoadManager
-                                                                                                          .Open(path)));
+                                                                                                          ?.Open(path)));
             this.observableControl = new ObservableControl(this.modalAnalysisManagerViewModel, this.ModalAnalysisControl);
             this.resources.Add(this.observableControl);
 
@@ -367,7 +370,9 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
             var exportData = this.clonePresentationForExport();
 
             // Get the Bindings for the presentation
-            var bindingService = new BindingService(exportData.Bindings, this.bindingManagerFactory.Create());
+            // The print's own binding manager is released once the print is done.
+            using var printBindingManager = this.bindingManagerFactory.Create();
+            var bindingService = new BindingService(exportData.Bindings, printBindingManager);
             var printer = new PresentationPrinter();
 
             printer.Print(exportData.Presentation, bindingService, this.modalAnalysisManagerViewModel.ContentsManagerViewModel.PresenterIntegration);

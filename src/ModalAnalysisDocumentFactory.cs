@@ -73,7 +73,7 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
 			return document;
 		}
 
-        public HelpTopic HelpTopicId => HelpTopic.ArtemiSuite_OperationalShapes;
+        public HelpTopic HelpTopicId => HelpTopic.ArtemiSuite_ModalAnalysis;
 
         public IObservable<ModalAnalysisDocumentContent> NewDocumentCreated => newDocumentCreated.AsObservable();
     }

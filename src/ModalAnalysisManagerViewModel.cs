@@ -152,6 +152,13 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
                                            // cleared, so the view has time to settle before it
                                            // takes input again.
                                            await Task.Delay(TimeSpan.FromSeconds(1));
+                                           // A view model disposed during the wait keeps its
+                                           // disposed busy state untouched.
+                                           if (this.disposablesIfValid.IsDisposed)
+                                           {
+                                               return;
+                                           }
+
                                            this.ShowBusyOverlay = false;
                                        }));
             this.disposables = allDisposables;

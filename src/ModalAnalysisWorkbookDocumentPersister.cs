@@ -96,9 +96,12 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
 			var filePath = documentContext.GetFilePath(fileName);
 
 			var includes = realizedIncludes.Select(r => new Include(r.Include.Id, r.Include.Path, r.NewPath)).ToList();
-			// The TrySave result is not checked; the persistence info is returned even if the
-			// write fails.
-			ModalAnalysisSerializer.TrySave(documentContent.ModalAnalysisManager, filePath, new FileStorageContext(filePath, documentContext.WorkbookContext), includes);
+			// A failed write gives no persistence info, so the workbook never points at a missing
+			// or partial file.
+			if (!ModalAnalysisSerializer.TrySave(documentContent.ModalAnalysisManager, filePath, new FileStorageContext(filePath, documentContext.WorkbookContext), includes))
+			{
+				throw new IOException("Saving Modal Analysis Project '" + filePath + "' failed");
+			}
 
 			var memento = new XElement("WorkbookMemento");
 			memento.AddVersionAttribute(CurrentVersion);

@@ -79,7 +79,7 @@ namespace NorleZo.Globalization
 
     public enum HelpTopic
     {
-        ArtemiSuite_OperationalShapes
+        ArtemiSuite_ModalAnalysis
     }
 }
 
