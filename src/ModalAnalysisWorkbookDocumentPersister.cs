@@ -122,8 +122,7 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
 			}
 
 			var memento = new XElement("WorkbookMemento");
-			// Writes version 1 as a literal, which matches CurrentVersion only while that stays 1.
-			memento.AddVersionAttribute(1);
+			memento.AddVersionAttribute(CurrentVersion);
 			memento.AddStringToElement("DocumentName", document.DocumentName, false);
 			memento.AddBoolToElement("RestoreAsNew", !documentContent.PersistenceHandler.HasFile);
 			memento.AddBoolToElement("IsDirty", documentContent.PersistenceHandler.IsDirty);
