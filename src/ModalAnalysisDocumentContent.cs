@@ -130,10 +130,10 @@ namespace NorleZo.ArtemiSuite.ModalAnalysis
             {
                 // A caller-supplied storage context takes priority. Otherwise the document file
                 // itself is the store.
-                var context_ = this.context ?? new FileStorageContext(this.documentFilePath);
+                var storageContext = this.context ?? new FileStorageContext(this.documentFilePath);
                 // A file that cannot be read or is damaged leaves no manager, so the document
                 // cannot be built and the load is reported as failed.
-                if (!ModalAnalysisSerializer.TryLoad(context_, this.documentFilePath, out this.modalAnalysisManager))
+                if (!ModalAnalysisSerializer.TryLoad(storageContext, this.documentFilePath, out this.modalAnalysisManager))
                 {
                     throw new InvalidDataException("Loading Modal Analysis Project '" + this.documentFilePath + "' failed");
                 }
